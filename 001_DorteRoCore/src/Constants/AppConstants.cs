@@ -1,3 +1,5 @@
+using System;
+
 namespace DorteRo.Core.Constants
 {
     public static class AppConstants
@@ -27,13 +29,14 @@ namespace DorteRo.Core.Constants
         /// </summary>
         public const double HttpClientTimeoutValue = 3;
         public const double HttpClientTimeoutValueWhenCameraDisconnected = 2;
-        public const string RtspStreamLink = "rtsp://192.168.1.254";
-        public const string MotionJpegStreamLink = "http://192.168.1.254:8192";
         /// <summary>
-        /// Bare host for Ping, which cannot take a URL with a scheme.
+        /// Bare host for Ping, which cannot take a URL with a scheme. The CAMERA_HOST environment
+        /// variable replaces it when set. Declared first, since the links below read it.
         /// </summary>
-        public const string BaseUrl = "192.168.1.254";
-        public const string CameraUrl = "http://192.168.1.254/";
+        public static readonly string BaseUrl = Environment.GetEnvironmentVariable("CAMERA_HOST") ?? "192.168.1.254";
+        public static readonly string RtspStreamLink = $"rtsp://{BaseUrl}";
+        public static readonly string MotionJpegStreamLink = $"http://{BaseUrl}:8192";
+        public static readonly string CameraUrl = $"http://{BaseUrl}/";
         public const string CameraShutterSoundLink = "ms-appx:///Assets/camera-shutter.wav";
         public const string AvailableNetworksDrawerLink = "ms-availablenetworks:";
         public const string ImageCaptureNamePrefix = "Image - ";
