@@ -18,9 +18,8 @@ namespace DorteRo.Tests
         public static void Initialize()
         {
             Environment.SetEnvironmentVariable("CAMERA_HOST", CameraHost);
-            var home = Directory.CreateTempSubdirectory("dorte-ro-home").FullName;
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+            // LocalApplicationData, where Settings keeps the user's file, is XDG_DATA_HOME here.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("dorte-ro-home").FullName);
         }
     }
 

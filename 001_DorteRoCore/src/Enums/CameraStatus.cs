@@ -6,7 +6,8 @@ namespace DorteRo.Core.Enums
     public enum CameraStatus
     {
         Disconnected,
-        Connected
+        Connected,
+        Connecting
     }
 
     public enum StatusHttpResponse

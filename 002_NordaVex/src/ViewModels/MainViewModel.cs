@@ -11,6 +11,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using CommunityToolkit.Mvvm.Input;
+using DorteRo.Core.Constants;
 using DorteRo.Core.Enums;
 using DorteRo.Core.Helpers;
 using DorteRo.Core.Models;
@@ -148,7 +149,7 @@ internal class MainViewModel : ViewModelBase
    /// <summary>
    ///    This method is to Initialize the Camera element grid
    ///    it will also determine whether the current camera is the
-   ///    bantam or racecar. If it is the bantam then the camera mode
+   ///    DE1270 (MJPEG) or another model (RTSP). If it is the DE1270 then the camera mode
    ///    will be set to photo and the VLC player will be stopped,
    ///    if it isn't the camera mode will be set to movie and the
    ///    <see cref="SetSourceForMediaElement" /> method will be called.
@@ -164,7 +165,7 @@ internal class MainViewModel : ViewModelBase
          {
             // The CameraName getter turns underscores into spaces before this check. Contains is
             // ordinal, so the match is case-sensitive.
-            if (CameraName.Contains(CameraModelEnum.Bantam.ToString()))
+            if (CameraName.Contains(CameraModelEnum.DE1270.ToString()))
             {
                // This is async void and isn't awaited. The player visibility changes below run
                // before the camera has confirmed photo mode.
@@ -266,12 +267,12 @@ internal class MainViewModel : ViewModelBase
 
    public ICommand HelpPopUp => new RelayCommand(() =>
    {
-      new DorteRo.DesktopApplication.Views.HelpWindow().ShowDialog();
+      new DorteRo.DesktopApplication.Views.HelpWindow { DataContext = this }.ShowDialog();
    });
 
    public ICommand ShowApPasswordChangePopUp => new RelayCommand(() =>
    {
-      new DorteRo.DesktopApplication.Views.PasswordChangeWindow().ShowDialog();
+      new DorteRo.DesktopApplication.Views.PasswordChangeWindow { DataContext = this }.ShowDialog();
    });
 
    public ICommand CloseHelpPopUp => new RelayCommand(() =>
@@ -374,7 +375,7 @@ internal class MainViewModel : ViewModelBase
    public void SetSourceForMediaElement()
    {
       libvlc = new LibVLC(true, "--no-snapshot-preview", "--no-osd");
-      using var media = new Media(libvlc, new Uri("rtsp://192.168.1.254"), Array.Empty<string>());
+      using var media = new Media(libvlc, new Uri(AppConstants.RtspStreamLink), Array.Empty<string>());
 
       media.AddOption("--no-video-title-show");
       VlcMediaPlayer = new MediaPlayer(media);
@@ -462,7 +463,7 @@ internal class MainViewModel : ViewModelBase
    /// </summary>
    public void ShowGenericDialogue(string message, string mainMessage)
    {
-      GenericDialogueBox = Visibility.Visible;
+      new DorteRo.DesktopApplication.Views.GenericDialogWindow(mainMessage, message).ShowDialog();
    }
 
    /// <summary>

@@ -10,6 +10,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Page = DorteRo.Core.Models.Page;
 
 namespace NordaVex.ViewModels
 {

@@ -14,6 +14,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Xml.Serialization;
+using DorteRo.Core.Constants;
 using DorteRo.Core.Enums;
 using DorteRo.Core.Models;
 using DorteRo.Core.Services;
@@ -120,7 +121,7 @@ public partial class MainPage
 
     private void SetResolutionAsPerConfiguration(string resolution)
     {
-        if (resolution == CameraResolutions.SD.ToString())
+        if (resolution == CameraResolutions.Standard.ToString())
         {
             Standard.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
         }
@@ -249,7 +250,7 @@ public partial class MainPage
     {
         get
         {
-            if (viewModel.CameraName.Contains(CameraModelEnum.DE111.ToString()))
+            if (viewModel.CameraName.Contains(CameraModelEnum.DE370.ToString()))
             {
                 return 110d;
             }
@@ -264,7 +265,7 @@ public partial class MainPage
     {
         get
         {
-            if (viewModel.CameraName.Contains(CameraModelEnum.DE111.ToString()))
+            if (viewModel.CameraName.Contains(CameraModelEnum.DE370.ToString()))
             {
                 return 600d;
             }
@@ -279,7 +280,7 @@ public partial class MainPage
     {
         get
         {
-            if (viewModel.CameraName.Contains(CameraModelEnum.DE111.ToString()))
+            if (viewModel.CameraName.Contains(CameraModelEnum.DE370.ToString()))
             {
                 return 410d;
             }
@@ -293,7 +294,7 @@ public partial class MainPage
     {
         get
         {
-            if (viewModel.CameraName.Contains(CameraModelEnum.DE111.ToString()))
+            if (viewModel.CameraName.Contains(CameraModelEnum.DE370.ToString()))
             {
                 return 915d;
             }
@@ -625,7 +626,7 @@ public partial class MainPage
         Standard.Foreground = System.Windows.Media.Brushes.Black;
         High.Background = System.Windows.Media.Brushes.Black;
         High.Foreground = System.Windows.Media.Brushes.White;
-        viewModel._resolution  = CameraResolutions.SD.ToString();
+        viewModel._resolution  = CameraResolutions.Standard.ToString();
         _settings.SaveUserConfiguration(nameof(UserConfiguration.Resolution), viewModel._resolution);
        await _connectivity.SetStreamLiveViewBitRate(400);
     }
@@ -644,7 +645,7 @@ public partial class MainPage
         High.Foreground = System.Windows.Media.Brushes.Black;
         Standard.Background = System.Windows.Media.Brushes.Black;
         Standard.Foreground = System.Windows.Media.Brushes.White;
-        viewModel._resolution = CameraResolutions.HD.ToString();
+        viewModel._resolution = CameraResolutions.High.ToString();
         _settings.SaveUserConfiguration(nameof(UserConfiguration.Resolution), viewModel._resolution);
         if (viewModel.AppSettingsToggle == Visibility.Visible)
         {
@@ -778,7 +779,7 @@ public partial class MainPage
         var x = relativeVideoPositionX * scalinFactor;
         var y = relativeVideoPositionY * scalinFactor;
         CheckFolderAvailability();
-        var fileName = $"{viewModel.FileSavingFolder}\\FF_Video_{DateTime.Now.ToString("yyyyMMddHHmmss")}.{VideoRecordingFormats.MP4}";
+        var fileName = $"{viewModel.FileSavingFolder}\\FF_Video_{DateTime.Now.ToString("yyyyMMddHHmmss")}.{VideoRecordingFormats.Mp4}";
         // -y overwrites a file of the same name; names only change per second, so two recordings
         // started in the same second share one file.
         var param = $"-f gdigrab -framerate 30 -video_size {videoWidth}x{videoHeight} -offset_x {(int) x} -offset_y {(int) y} -loglevel quiet -i desktop -c:v libx264 -crf 15 -preset ultrafast -tune zerolatency -pix_fmt yuv420p -b:v 4M \"{fileName}\" -y";
@@ -805,7 +806,7 @@ public partial class MainPage
         _zoomValue = 100;
         _settings.SaveUserConfiguration(nameof(viewModel.LastStoredThumbnail), null);
         _settings.SaveUserConfiguration("ZoomLevel", _zoomValue);
-        _settings.SaveUserConfiguration(nameof(viewModel.IsFirstTime), true);
+        _settings.SaveUserConfiguration(nameof(UserConfiguration.IsFirstTime), true);
         _settings.SaveUserConfiguration(nameof(UserConfiguration.IsDE1270Enabled), false);
         BrightnessSlider.Value = configuration.Brightness; 
         Standard.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
@@ -865,8 +866,8 @@ public partial class MainPage
     private void InitializeMotionJpegDecoder()
     {
         _mJpegDecoder = new MjpegDecoder();
-        // The MJPEG stream is read from port 8192 on the camera's fixed address.
-        _mJpegDecoder.ParseStream(new Uri("http://192.168.1.254:8192"));
+        // The MJPEG stream is read from port 8192 on the camera's address (CAMERA_HOST when set).
+        _mJpegDecoder.ParseStream(new Uri(AppConstants.MotionJpegStreamLink));
         _mJpegDecoder.FrameReady += MotionJpegDecoder_FrameReady;
         _mJpegDecoder.Error += _mJpegDecoder_Error;
         _mJpegDecoderInitiated = true;
@@ -910,8 +911,8 @@ public partial class MainPage
                 }
                 else if(viewModel.ToggleSwitchGridVisibility == Visibility.Collapsed)
                 {
-                    if (viewModel.CameraName.Contains(CameraModelEnum.DE111.ToString())  ||
-                        viewModel.CameraName.Contains(CameraModelEnum.DE115.ToString()))
+                    if (viewModel.CameraName.Contains(CameraModelEnum.DE370.ToString())  ||
+                        viewModel.CameraName.Contains(CameraModelEnum.DE337T.ToString()))
                     {
                         viewModel.ToggleSwitchGridVisibility = Visibility.Visible;
                         viewModel.OnPropertyChanged(nameof(viewModel.ToggleSwitchGridVisibility));
@@ -1046,7 +1047,7 @@ public partial class MainPage
                     VideoView.MediaPlayer?.Stop();
                     viewModel.NetworkCaching = networkCacheWindow.cacheValue;
                     viewModel.SaveNetworkCaching.Execute(null);
-                    var media = new LibVLCSharp.Shared.Media(viewModel.libvlc, new Uri("rtsp://192.168.1.254"), Array.Empty<string>());
+                    var media = new LibVLCSharp.Shared.Media(viewModel.libvlc, new Uri(AppConstants.RtspStreamLink), Array.Empty<string>());
                     VideoView.MediaPlayer.NetworkCaching = (uint)networkCacheWindow.cacheValue;
                     VideoView.MediaPlayer?.Play(media);
                     _log.Info($"Method: NetworkCacheWindow - Message: Network Cache set to {networkCacheWindow.cacheValue}ms");
@@ -1064,9 +1065,9 @@ public partial class MainPage
         CheckFolderAvailability();
         Point point;
         Size size;
-        var fileName = $"{viewModel.FileSavingFolder}\\Image - {DateTime.Now.ToString("yyyyMMddHHmmss")}.{ImageFormats.Jpg}";
+        var fileName = $"{viewModel.FileSavingFolder}\\Image - {DateTime.Now.ToString("yyyyMMddHHmmss")}.{ImageFormats.jpg}";
         uint width, height;
-        if (viewModel._resolution == CameraResolutions.SD.ToString())
+        if (viewModel._resolution == CameraResolutions.Standard.ToString())
         {
             width = 1280;
             height = 720;
@@ -1158,7 +1159,7 @@ public partial class MainPage
     {
         try
         {
-            using var client = new TcpClient("192.168.1.254", 3333);
+            using var client = new TcpClient(AppConstants.BaseUrl, AppConstants.SocketPort);
             Byte[] data = new Byte[1000];
             // The flag is set only after the TcpClient constructor has connected, so a failed
             // connect leaves it false and a later heartbeat tries again.
@@ -1213,17 +1214,17 @@ public partial class MainPage
         {
             switch (command)
             {
-                case CameraCommand.SnapShot:
+                case CameraCommand.CaptureImage:
                     SnapShot.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
                     break;
-                case CameraCommand.VideoRecord:
+                case CameraCommand.CaptureVideo:
                     VideoButton.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
                     break;
-                case CameraCommand.Brightness_Increase:
-                    viewModel.SetBrightness(CommandValues.Increase.ToString());
+                case CameraCommand.BrightnessIncrease:
+                    viewModel.SetBrightness(AppConstants.Increase);
                     break;
-                case CameraCommand.Brightness_Decrease:
-                    viewModel.SetBrightness(CommandValues.Decrease.ToString());
+                case CameraCommand.BrightnessDecrease:
+                    viewModel.SetBrightness(AppConstants.Decrease);
                     break;
             }
         });
@@ -1272,7 +1273,7 @@ public partial class MainPage
             scaleFactorY = va / 720;
         }
         // The line is placed at a fixed pixel row of a 720-row frame, scaled to the panel and
-        // zoom, then moved up by the scroll offset. With a DE111 at no zoom on a 540-high panel,
+        // zoom, then moved up by the scroll offset. With a DE370 at no zoom on a 540-high panel,
         // the first line sits at 110/720*540 = 82.5 below the top offset.
         TopFirstline.Y1 = TopFirstline.Y2 = CameraGridPanel.Height  * (scaleFactorY) + VideoViewOffsetY - ((CameraGridPanel.Width / _clipRect.Width ) * (float) VerticalScroll.Value);
         TopFirstline.X1 = VideoViewOffsetX;
@@ -1311,7 +1312,7 @@ public partial class MainPage
             scaleFactorX = va / 1280;
         }
         
-        // Same for columns of a 1280-wide frame. With a DE111 on a 960-wide panel, the first line
+        // Same for columns of a 1280-wide frame. With a DE370 on a 960-wide panel, the first line
         // sits at 410/1280*960 = 307.5 from the left offset.
         LeftFirstline.X1 = LeftFirstline.X2 = CameraGridPanel.Width * (scaleFactorX) + VideoViewOffsetX - ((CameraGridPanel.Width / _clipRect.Width ) * (float) HorizontalScroll.Value); ;
         LeftFirstline.Y1 = VideoViewOffsetY;

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace NordaVex
+{
+    public partial class App : Application
+    {
+    }
+}
