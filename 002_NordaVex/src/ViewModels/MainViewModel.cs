@@ -141,8 +141,9 @@ internal class MainViewModel : ViewModelBase
    {
       var cameraConnection = _connectivity.CheckIsWifiConnected();
       ButtonDisableWhenCameraDisconnected = cameraConnection;
-      // Shows the disconnected screen only when the Wi-Fi check fails.
-      CameraDisconnectedScreen = cameraConnection ? Visibility.Hidden : Visibility.Visible;
+      // Shows the disconnected screen only when the Wi-Fi check fails. Collapsed, not Hidden, is
+      // what the heartbeat looks for before it shows the screen again on a disconnect.
+      CameraDisconnectedScreen = cameraConnection ? Visibility.Collapsed : Visibility.Visible;
       _log.Info("Camera Connection Initialized");
    }
 
