@@ -4,19 +4,17 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace CameraStandIn
 {
     public class Camera
     {
-        public const string Boundary = "frame";
+        private const string Boundary = "frame";
         private static readonly byte[] LineEnd = Encoding.ASCII.GetBytes("\r\n");
         private readonly string _host;
         private HttpListener _commandListener;
         private HttpListener _streamListener;
-        private int _wifiResets;
 
         public Camera(string host)
         {
@@ -33,7 +31,7 @@ namespace CameraStandIn
         public string Mode { get; private set; }
         public string BitRate { get; private set; }
         public string Brightness { get; private set; }
-        public int WifiResets => _wifiResets;
+        public int WifiResets { get; private set; }
 
         /// <summary>
         /// Raised with the path and query of each command request.
@@ -100,7 +98,7 @@ namespace CameraStandIn
                     PassPhrase = text;
                     break;
                 case "3018":
-                    Interlocked.Increment(ref _wifiResets);
+                    WifiResets++;
                     break;
                 case "3001": // 0 photo, 1 movie
                     Mode = number;
