@@ -1,8 +1,11 @@
 // Stand-in for the Wi-Fi camera, a device that is not here: the HTTP commands that
-// CameraConnectivity sends to port 80, and the MJPEG live view on port 8192.
+// CameraConnectivity sends to port 80, the MJPEG live view on port 8192, and the camera's own
+// buttons, which it sends as XML messages to the clients on TCP port 3333.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -15,6 +18,8 @@ namespace CameraStandIn
         private readonly string _host;
         private HttpListener _commandListener;
         private HttpListener _streamListener;
+        private TcpListener _buttonListener;
+        private readonly List<TcpClient> _buttonClients = new List<TcpClient>();
 
         public Camera(string host)
         {
@@ -42,15 +47,72 @@ namespace CameraStandIn
         {
             _commandListener = Listen(80, HandleCommand);
             _streamListener = Listen(8192, ServeStream);
+            _buttonListener = new TcpListener(IPAddress.Parse(_host), 3333);
+            _buttonListener.Start();
+            Task.Run(AcceptButtonClients);
         }
 
         /// <summary>
-        /// Closes both ports, so that the camera vanishes for its callers.
+        /// Closes the three ports, so that the camera vanishes for its callers.
         /// </summary>
         public void Stop()
         {
             _commandListener.Close();
             _streamListener.Close();
+            _buttonListener.Stop();
+            lock (_buttonClients)
+            {
+                _buttonClients.ForEach(client => client.Close());
+                _buttonClients.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Presses a button: sends its status to every connected client as one whole message in
+        /// one write, and returns the message.
+        /// </summary>
+        public string PressButton(int status)
+        {
+            var message = $"<Function><Status>{status}</Status></Function>";
+            var bytes = Encoding.ASCII.GetBytes(message);
+            lock (_buttonClients)
+            {
+                foreach (var client in _buttonClients.ToArray())
+                {
+                    try
+                    {
+                        client.GetStream().Write(bytes);
+                    }
+                    catch (Exception)
+                    {
+                        // The client went away.
+                        client.Close();
+                        _buttonClients.Remove(client);
+                    }
+                }
+            }
+            return message;
+        }
+
+        private async Task AcceptButtonClients()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = await _buttonListener.AcceptTcpClientAsync();
+                }
+                catch (Exception)
+                {
+                    // The listener was stopped.
+                    return;
+                }
+                lock (_buttonClients)
+                {
+                    _buttonClients.Add(client);
+                }
+            }
         }
 
         private HttpListener Listen(int port, Func<HttpListenerContext, HttpListener, Task> handle)
