@@ -46,6 +46,12 @@ namespace DorteRo.Tests
             Assert.Equal("OK", await _connectivity.ChangeCameraPassword("secret12"));
             Assert.Equal("secret12", _camera.PassPhrase);
             Assert.Equal(resets + 2, _camera.WifiResets);
+
+            // Spaces and URL-reserved characters reach the camera as typed.
+            Assert.Equal("OK", await _connectivity.ChangeCameraSsid("FF_Camera_Tom & Ann"));
+            Assert.Equal("FF_Camera_Tom & Ann", _camera.Ssid);
+            Assert.Equal("OK", await _connectivity.ChangeCameraPassword("sun+moon&stars#1"));
+            Assert.Equal("sun+moon&stars#1", _camera.PassPhrase);
         }
 
         [Fact]

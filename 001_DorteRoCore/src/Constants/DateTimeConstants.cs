@@ -3,10 +3,9 @@ namespace DorteRo.Core.Constants
     public static class DateTimeConstants
     {
         /// <summary>
-        /// The hh field is a 12-hour clock with no AM or PM marker, so morning and evening times
-        /// can produce the same name.
+        /// The HH field is a 24-hour clock, so morning and evening times give different names.
         /// </summary>
-        public const string DateTimeFormat = "yyyyMMddhhmmss";
+        public const string DateTimeFormat = "yyyyMMddHHmmss";
         /// <summary>
         /// The three values are hours, minutes and seconds, each padded to two digits.
         /// </summary>

@@ -9,13 +9,13 @@ namespace DorteRo.Core.Services
     using DorteRo.Core.Constants;
 
     /// <summary>
-    /// A new HttpClient is made for every request and is never disposed.
+    /// A new HttpClient is made for every request and is disposed once the response has been read.
     /// </summary>
     public class HttpClientManager
     {
         public static async Task<HttpResponseMessage> HttpRequestManager(string uriString, bool useStandardTimeout = true)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
 
             // The timeouts are 3 seconds by default or 2 seconds when the camera is treated as
             // disconnected. When a timeout or a network failure occurs, the call throws rather

@@ -2,6 +2,7 @@ using log4net;
 using Microsoft.WindowsAPICodePack.Net;
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -174,7 +175,7 @@ namespace DorteRo.Core.Utilities
 
             try
             {
-                var url = $"{AppConstants.CameraUrl}{CameraCommandConstants.CameraCustomKeyword}{CameraCommandConstants.ChangeCameraSsidCmd}{CameraCommandConstants.CameraUrlString}{ssid}";
+                var url = $"{AppConstants.CameraUrl}{CameraCommandConstants.CameraCustomKeyword}{CameraCommandConstants.ChangeCameraSsidCmd}{CameraCommandConstants.CameraUrlString}{Uri.EscapeDataString(ssid)}";
 
                 var result = await HttpClientManager.HttpRequestManager(url);
 
@@ -209,7 +210,7 @@ namespace DorteRo.Core.Utilities
 
             try
             {
-                var url = $"{AppConstants.CameraUrl}{CameraCommandConstants.CameraCustomKeyword}{CameraCommandConstants.ChangeCameraPassPhraseCmd}{CameraCommandConstants.CameraUrlString}{newPass}";
+                var url = $"{AppConstants.CameraUrl}{CameraCommandConstants.CameraCustomKeyword}{CameraCommandConstants.ChangeCameraPassPhraseCmd}{CameraCommandConstants.CameraUrlString}{Uri.EscapeDataString(newPass)}";
 
                 var result = await HttpClientManager.HttpRequestManager(url);
 
@@ -311,7 +312,7 @@ namespace DorteRo.Core.Utilities
         {
             try
             {
-                var url = $"{AppConstants.CameraUrl}{CameraCommandConstants.CameraCustomKeyword}{CameraCommandConstants.CameraBrightnessLevelCmd}{CameraCommandConstants.CameraUrlParameter}{value}";
+                var url = $"{AppConstants.CameraUrl}{CameraCommandConstants.CameraCustomKeyword}{CameraCommandConstants.CameraBrightnessLevelCmd}{CameraCommandConstants.CameraUrlParameter}{value.ToString(CultureInfo.InvariantCulture)}";
 
                 var result = await HttpClientManager.HttpRequestManager(url);
 
