@@ -289,8 +289,8 @@ internal class MainViewModel : ViewModelBase
    });
 
    /// <summary>
-   /// Whatever path the dialog holds after it closes is saved and applied, whether the user
-   /// confirmed or cancelled.
+   /// The chosen path is saved and applied only when the user confirms; a cancel keeps the
+   /// folder as it was.
    /// </summary>
    public ICommand FolderSelection => new RelayCommand(() =>
    {
@@ -298,7 +298,7 @@ internal class MainViewModel : ViewModelBase
 
       var dialog = new VistaFolderBrowserDialog();
       dialog.SelectedPath = userConfiguration.SelectedFolder;
-      dialog.ShowDialog();
+      if (dialog.ShowDialog() != true) return;
       var folderPath = dialog.SelectedPath;
 
       _settings.SaveUserConfiguration("SelectedFolder", folderPath);
@@ -370,16 +370,21 @@ internal class MainViewModel : ViewModelBase
 
    /// <summary>
    /// Every call builds a new LibVLC instance and a new player from scratch, so changed settings
-   /// such as NetworkCaching only take effect through this method. The using disposes the Media
+   /// such as NetworkCaching only take effect through this method. The previous player and LibVLC
+   /// instance are released once the new player has replaced them. The using disposes the Media
    /// when the method returns, after the player has been built from it.
    /// </summary>
    public void SetSourceForMediaElement()
    {
+      var previousPlayer = VlcMediaPlayer;
+      var previousLibVlc = libvlc;
       libvlc = new LibVLC(true, "--no-snapshot-preview", "--no-osd");
       using var media = new Media(libvlc, new Uri(AppConstants.RtspStreamLink), Array.Empty<string>());
 
       media.AddOption("--no-video-title-show");
       VlcMediaPlayer = new MediaPlayer(media);
+      previousPlayer?.Dispose();
+      previousLibVlc?.Dispose();
       VlcMediaPlayer.AspectRatio = "16:9";
       // The value is VLC's network caching delay in milliseconds. With the default of 250, the
       // player buffers a quarter second of stream.
@@ -491,7 +496,8 @@ internal class MainViewModel : ViewModelBase
    private async void SetCameraModeToMovie()
    {
       var response = await _connectivity.SetCameraModeToMovie();
-      // Unlike photo mode, there is no try here, and an exception escapes an async void method.
+      // Unlike photo mode, there is no try here; the connectivity layer catches a failed request
+      // and answers NotFound, so nothing escapes this async void method.
       if (response.StatusCode == HttpStatusCode.OK) _isPhotoMode = false;
    }
 

@@ -783,6 +783,7 @@ public partial class MainPage
         // -y overwrites a file of the same name; names only change per second, so two recordings
         // started in the same second share one file.
         var param = $"-f gdigrab -framerate 30 -video_size {videoWidth}x{videoHeight} -offset_x {(int) x} -offset_y {(int) y} -loglevel quiet -i desktop -c:v libx264 -crf 15 -preset ultrafast -tune zerolatency -pix_fmt yuv420p -b:v 4M \"{fileName}\" -y";
+        _ffMpegProcess?.Dispose();
         _ffMpegProcess = new Process();
         _ffMpegProcess.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "Assets\\ffmpeg.exe";
         _ffMpegProcess.StartInfo.Arguments = param;
@@ -865,6 +866,13 @@ public partial class MainPage
 
     private void InitializeMotionJpegDecoder()
     {
+        // A decoder left from an earlier connection is stopped and let go before the new one.
+        if (_mJpegDecoder != null)
+        {
+            _mJpegDecoder.FrameReady -= MotionJpegDecoder_FrameReady;
+            _mJpegDecoder.Error -= _mJpegDecoder_Error;
+            _mJpegDecoder.StopStream();
+        }
         _mJpegDecoder = new MjpegDecoder();
         // The MJPEG stream is read from port 8192 on the camera's address (CAMERA_HOST when set).
         _mJpegDecoder.ParseStream(new Uri(AppConstants.MotionJpegStreamLink));
@@ -1080,17 +1088,20 @@ public partial class MainPage
         if (viewModel.CameraName.Contains(CameraModelEnum.DE1270.ToString()))
         {
             
+            // PointToScreen gives physical pixels, so the sizes are scaled from DPI-independent
+            // units to match.
+            var scalingFactor = GetScalingFactor();
             point = MotionJpegViewBox.PointToScreen(new Point(0, 0));
-            size = new Size((int) MotionJpegViewBox.ActualWidth, (int) MotionJpegViewBox.ActualHeight);
+            size = new Size((int) (MotionJpegViewBox.ActualWidth * scalingFactor), (int) (MotionJpegViewBox.ActualHeight * scalingFactor));
             // When zoomed past the view, only the visible part of the scroll viewer is grabbed.
             // The grab copies raw screen pixels, so anything on top of the window ends up in the
             // photo.
             if (MotionJpegViewBox.ActualWidth > CamView.ActualWidth)
             {
-                size = new Size((int) CamView.ActualWidth, (int) CamView.ActualHeight);
+                size = new Size((int) (CamView.ActualWidth * scalingFactor), (int) (CamView.ActualHeight * scalingFactor));
             }
 
-            var screenshot = new Bitmap(size.Width, size.Height);
+            using var screenshot = new Bitmap(size.Width, size.Height);
             using (var g = Graphics.FromImage(screenshot)) 
             {
                 g.CopyFromScreen((int)point.X, (int)point.Y, 0, 0, size);
@@ -1179,8 +1190,8 @@ public partial class MainPage
                 Trace.WriteLine($"Received: {result.Status}");
                 _log.Info($"Method: {nameof(InitializeSocketConnection)} - Status Received: {result.Status}");
                 // Status codes in these ranges carry a brightness level offset from 197920, which
-                // is stored on the view model; the status is then reset to 0 so it is not
-                // dispatched as a command below.
+                // is stored on the view model; the status is then reset to 0, which is
+                // CameraCommand.BrightnessDecrease, so the slider below follows that level.
                 if ((result.Status > 12370 && result.Status < 197928) || result.Status > 197920)
                 {
                     viewModel._brightnessValue = result.Status - 197920;
@@ -1201,6 +1212,14 @@ public partial class MainPage
         {
             _log.Error(
                 $"Method: {nameof(InitializeSocketConnection)} - Error: {nameof(SocketException)} - Message: {e.Message}");
+        }
+        catch (Exception e) when (e is IOException || e is InvalidOperationException)
+        {
+            // A closed or reset socket, or a message the serializer cannot read, ends the listener;
+            // the flag is cleared so that the next good heartbeat opens the socket again.
+            viewModel._isSocketInitiated = false;
+            _log.Error(
+                $"Method: {nameof(InitializeSocketConnection)} - Error: {e.GetType().Name} - Message: {e.Message}");
         }
     }
 
