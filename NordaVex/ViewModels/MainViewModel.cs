@@ -32,15 +32,15 @@ internal class MainViewModel : ViewModelBase
    #region Private Variables
 
    private MediaPlayer _vlcMediaPlayer;
-   private readonly Color _cameraDisconnectedColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#909090");
-   private readonly Color _cameraConnectedColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#009470");
-   private readonly Color _titleBarBackgroundColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#2B2D2E");
-   private readonly Color _appThemePrimaryColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#B52126");
-   private readonly Color _appSettingsBackgroundColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#202222");
-   private readonly Color _whiteColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#FFFFFF");
-   private readonly Color _transparentColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex("#00FFFFFF");
+   private readonly Color _cameraDisconnectedColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.CameraDisconnectedColorHex);
+   private readonly Color _cameraConnectedColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.CameraConnectedColorHex);
+   private readonly Color _titleBarBackgroundColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.TitleBarBackgroundColorHex);
+   private readonly Color _appThemePrimaryColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.AppThemedRedColorHex);
+   private readonly Color _appSettingsBackgroundColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.AppSettingsBackgroundColorHex);
+   private readonly Color _whiteColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.WhiteColorHex);
+   private readonly Color _transparentColor = Helper<Helpers.ColorHelper>.Instance.GetColorFromHex(ColorConstants.TransparentColorHex);
    public int _brightnessValue;
-   public int _zoomValue = 100;
+   public int _zoomValue = AppConstants.DefaultZoomValue;
    private int _networkCaching = 250;
    private string _cameraConnectionText = CameraStatus.Connected.ToString();
    private double _brightnessSliderValue;
@@ -48,7 +48,7 @@ internal class MainViewModel : ViewModelBase
    private string _cameraName;
    public string _resolution;
    private string _videoElapsedTime = "00:00:00";
-   private string _fileSavingFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "FireFly");
+   private string _fileSavingFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), AppConstants.PictureLibraryCustomFolder);
    private string _newPasswordText;
    private Visibility _appSettingsToggle = Visibility.Hidden;
    private Visibility _toggleSwitchGridVisibility = Visibility.Hidden;
@@ -238,10 +238,10 @@ internal class MainViewModel : ViewModelBase
       {
          switch (zoomType)
          {
-            case "In":
-               if (_zoomValue < 200)
+            case AppConstants.ZoomTypeIn:
+               if (_zoomValue < AppConstants.MaxZoomValue)
                {
-                  _zoomValue += 5;
+                  _zoomValue += AppConstants.ZoomDifferenceValue;
                   // ZoomPercent is computed and has no setter, so it has to be raised by hand
                   // whenever _zoomValue changes.
                   OnPropertyChanged(nameof(ZoomPercent));
@@ -249,10 +249,10 @@ internal class MainViewModel : ViewModelBase
                }
                
                break;
-            case "Out":
-               if (_zoomValue > 50)
+            case AppConstants.ZoomTypeOut:
+               if (_zoomValue > AppConstants.MinZoomValue)
                {
-                  _zoomValue -= 5;
+                  _zoomValue -= AppConstants.ZoomDifferenceValue;
                   OnPropertyChanged(nameof(ZoomPercent));
                   _settings.SaveUserConfiguration("ZoomLevel", _zoomValue);
                }
@@ -349,14 +349,14 @@ internal class MainViewModel : ViewModelBase
       {
          // Steps of 50 up to a ceiling of 1000. From 950 one step gives 1000, and the next step is
          // refused.
-         case "Increase":
-            if (NetworkCaching < 1000 && NetworkCaching < 1000)
-               NetworkCaching += 50;
+         case AppConstants.Increase:
+            if (NetworkCaching < AppConstants.MaxNetworkCacheValue)
+               NetworkCaching += AppConstants.NetworkCacheDifference;
 
             break;
-         case "Decrease":
-            if (NetworkCaching > 0)
-               NetworkCaching -= 50;
+         case AppConstants.Decrease:
+            if (NetworkCaching > AppConstants.MinNetworkCacheValue)
+               NetworkCaching -= AppConstants.NetworkCacheDifference;
 
             break;
       }
@@ -405,7 +405,7 @@ internal class MainViewModel : ViewModelBase
    public void OpenWifiAccessPointDrawer()
    {
       // The ms-availablenetworks: URI opens the Windows available-networks panel through explorer.
-      Process.Start("explorer.exe", "ms-availablenetworks:");
+      Process.Start("explorer.exe", AppConstants.AvailableNetworksDrawerLink);
    }
 
    private void CopyToClipBoard(string name)
@@ -429,11 +429,11 @@ internal class MainViewModel : ViewModelBase
       // the loader.
       if (string.Equals(response, HttpStatusCode.OK.ToString(), StringComparison.CurrentCultureIgnoreCase))
       {
-         ShowGenericDialogue("SSID Changed Successfully", StatusHttpResponse.Success.ToString());
+         ShowGenericDialogue(AppConstants.SsidChangedMessage, StatusHttpResponse.Success.ToString());
       }
       else if (response == HttpStatusCode.NotFound.ToString())
       {
-         ShowGenericDialogue("Something Went Wrong, Please Try Again", StatusHttpResponse.Error.ToString());
+         ShowGenericDialogue(AppConstants.ErrorResponseMessage, StatusHttpResponse.Error.ToString());
       }
 
       LoaderWhileWaitingForResponse = Visibility.Hidden;
@@ -454,11 +454,11 @@ internal class MainViewModel : ViewModelBase
       // Same handling as ChangeSsid. Only OK and NotFound produce a dialog.
       if (string.Equals(response, HttpStatusCode.OK.ToString(), StringComparison.CurrentCultureIgnoreCase))
       {
-         ShowGenericDialogue("Password Changed Successfully", StatusHttpResponse.Success.ToString());
+         ShowGenericDialogue(AppConstants.PasswordChangedMessage, StatusHttpResponse.Success.ToString());
       }
       else if (response == HttpStatusCode.NotFound.ToString())
       {
-         ShowGenericDialogue("Something Went Wrong, Please Try Again", StatusHttpResponse.Error.ToString());
+         ShowGenericDialogue(AppConstants.ErrorResponseMessage, StatusHttpResponse.Error.ToString());
       }
 
       LoaderWhileWaitingForResponse = Visibility.Hidden;
@@ -525,15 +525,15 @@ internal class MainViewModel : ViewModelBase
    {
       switch (operation)
       {
-         case "Increase":
+         case AppConstants.Increase:
             // Brightness increases by 1 and is capped at 9. Each step is persisted through the
             // BrightnessSliderValue setter.
-            if (_brightnessSliderValue < 9)
+            if (_brightnessSliderValue < AppConstants.BrightnessMaxValue)
                BrightnessSliderValue = _brightnessSliderValue + 1;
             break;
-         case "Decrease":
-            if (_brightnessSliderValue > 1)
-               BrightnessSliderValue = 9 - (1 + _brightnessValue) + 1;
+         case AppConstants.Decrease:
+            if (_brightnessSliderValue > AppConstants.BrightnessMinValue)
+               BrightnessSliderValue = AppConstants.BrightnessMaxValue - _brightnessValue;
             break;
       }
    }
@@ -591,16 +591,16 @@ internal class MainViewModel : ViewModelBase
       get
       {
          string imagePath = LastStoredThumbnailString;
-         _lastStoredThumbnail = new BitmapImage(new Uri(AppContext.BaseDirectory + "Assets/folder.png"));
+         _lastStoredThumbnail = new BitmapImage(new Uri(AppContext.BaseDirectory + AppConstants.FolderImageLink));
 
          if (!string.IsNullOrEmpty(imagePath))
          {
             try
             {
-               string FileName = Path.GetFileName(imagePath);
+               string fileName = Path.GetFileName(imagePath);
                var bitmap = new BitmapImage();
                bitmap.BeginInit();
-               bitmap.UriSource = new Uri(FileSavingFolder + "\\" + FileName, UriKind.Absolute);
+               bitmap.UriSource = new Uri(FileSavingFolder + "\\" + fileName, UriKind.Absolute);
                bitmap.EndInit();
                _lastStoredThumbnail = bitmap;
             }
@@ -796,8 +796,7 @@ internal class MainViewModel : ViewModelBase
          // BrightnessSliderValue or _resolution in this view model.
          CameraConfiguration cameraConfig = _settings.GetSelectedCameraSettings(_cameraName);
          _settings.SaveUserConfiguration("CameraName", _cameraName);
-         // The cast to short matches the type BrightnessSliderValue saves under the same key.
-         _settings.SaveUserConfiguration("Brightness", (short)cameraConfig.Brightness);
+         _settings.SaveUserConfiguration("Brightness", cameraConfig.Brightness);
          _settings.SaveUserConfiguration("Resolution", cameraConfig.Resolution);
 
          // The grid is always switched off on a camera change. The camera's configuration decides

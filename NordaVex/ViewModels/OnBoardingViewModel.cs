@@ -1,4 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
+using DorteRo.Core.Constants;
 using DorteRo.Core.Helpers;
 using DorteRo.Core.Models;
 using DorteRo.Core.Services;
@@ -41,10 +42,10 @@ namespace NordaVex.ViewModels
         /// Six-digit codes come out opaque; "#FF000000" has eight digits, so its leading pair is
         /// read as alpha.
         /// </summary>
-        private readonly Color _appThemePrimaryColor =Helper<ColorHelper>.Instance.GetColorFromHex("#B52126");
-        private readonly Color _titleBarBackgroundColor = Helper<ColorHelper>.Instance.GetColorFromHex("#2B2D2E");
-        private readonly Color _whiteColor = Helper<ColorHelper>.Instance.GetColorFromHex("#FFFFFF");
-        private readonly Color _blackColor= Helper<ColorHelper>.Instance.GetColorFromHex("#FF000000");
+        private readonly Color _appThemePrimaryColor =Helper<ColorHelper>.Instance.GetColorFromHex(ColorConstants.AppThemedRedColorHex);
+        private readonly Color _titleBarBackgroundColor = Helper<ColorHelper>.Instance.GetColorFromHex(ColorConstants.TitleBarBackgroundColorHex);
+        private readonly Color _whiteColor = Helper<ColorHelper>.Instance.GetColorFromHex(ColorConstants.WhiteColorHex);
+        private readonly Color _blackColor= Helper<ColorHelper>.Instance.GetColorFromHex(ColorConstants.UiThemeDarkColorHex);
         private ScrollViewer _mainScrollView;
         private Grid _pdfLayoutGrid;
         private readonly Settings _setting = new();
@@ -154,7 +155,7 @@ namespace NordaVex.ViewModels
         /// </summary>
         public async void OpenPdf()
         {
-            Trace.WriteLine(Path.Combine(AppContext.BaseDirectory, "Firefly_SLA.pdf"));
+            Trace.WriteLine(Path.Combine(AppContext.BaseDirectory, AppConstants.FireFlySlaDocument));
            
          
         }
