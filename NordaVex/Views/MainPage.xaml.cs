@@ -38,21 +38,21 @@ public partial class MainPage
     private uint _vidWidth;
     private uint _vidHeight;
     private int _heartBeatCounter = 0;
-    private Rectangle _clipRect = new(0, 0, 1280, 720);
+    private Rectangle _clipRect = new(0, 0, ResolutionConstants.StandardResolutionWidth, ResolutionConstants.StandardResolutionHeight);
     private readonly CameraConnectivity _connectivity = new();
     private readonly Settings _settings = new();
     private readonly DispatcherTimer _timer = new();
     public System.Windows.Media.RectangleGeometry rectangleGeometry = new();
-    private int _videoContainerWidth = 1280;
-    private int _videoContainerHeight = 720;
+    private int _videoContainerWidth = ResolutionConstants.StandardResolutionWidth;
+    private int _videoContainerHeight = ResolutionConstants.StandardResolutionHeight;
     private int _screenWidthWrtDpi;
     private static readonly ILog _log;
-    private int vbarValue;
-    private int hbarValue;
-    private int _zoomValue = 100;
+    private int _horizontalScrollValue;
+    private int _verticalScrollValue;
+    private int _zoomValue = AppConstants.DefaultZoomValue;
     private float _zoomFactor;
     private float _scaleTransform = 1;
-    private TimeSpan _heartBeatInterval = TimeSpan.FromSeconds(3);
+    private TimeSpan _heartBeatInterval = TimeSpan.FromSeconds(AppConstants.StandardHeartBeatIntervalInSeconds);
     private double _screenWidth = 0;
     private double _screenHeight = 0;
     private double _dpiX;
@@ -67,7 +67,7 @@ public partial class MainPage
     private bool _isSocketInitiated;
     private Process _ffMpegProcess;
     private System.Windows.DpiScale _dpiScale;
-    private float _VlcScale;
+    private float _vlcScale;
     static MainPage()
     {
         _log = LogManager.GetLogger(typeof(MainPage));
@@ -86,7 +86,7 @@ public partial class MainPage
         _dpiX = _dpiScale.PixelsPerInchX;
         // Physical width of the primary screen: at 144 DPI a logical 1280 becomes 1920. HD is
         // refused below 1920 physical pixels.
-        _screenWidthWrtDpi = (int) ((System.Windows.SystemParameters.PrimaryScreenWidth) * (_dpiX / 96.0));
+        _screenWidthWrtDpi = (int) ((System.Windows.SystemParameters.PrimaryScreenWidth) * (_dpiX / AppConstants.CanvasDpi));
 
         InitializeComponent();
 
@@ -115,7 +115,7 @@ public partial class MainPage
 
     private void VideoView_SizeChanged(object sender, SizeChangedEventArgs e)
     {
-        CenterPointofVideoView();
+        CenterPointOfVideoView();
         SetGridPanelLines();
     }
 
@@ -134,7 +134,6 @@ public partial class MainPage
     private void CameraDropDownValues()
     {
         var configuration = _settings.GetUserConfiguration();
-        var values = Enum.GetValues(typeof(CameraNameEnum));
         var list = new ArrayList(Enum.GetValues(typeof(CameraNameEnum)));
         // Drops the last enum value from the camera list when that camera is disabled in settings,
         // so the enum is expected to keep that camera last.
@@ -186,7 +185,7 @@ public partial class MainPage
         imgMjpeg.Source = image;
     }
 
-    private void CenterPointofVideoView()
+    private void CenterPointOfVideoView()
     {
         var ratio = (VideoView.ActualWidth) / (VideoView.ActualHeight);
         double newVideoWidth = 0;
@@ -208,10 +207,10 @@ public partial class MainPage
         // A non-zero VLC scale sets the video size directly, so the grid panel uses the track size
         // times the scale. Dividing by the DPI scale turns physical pixels into WPF units.
         // Tracks[0] is assumed to be the video track.
-        if (_VlcScale != 0)
+        if (_vlcScale != 0)
         {
-            CameraGridPanel.Width = VideoView.MediaPlayer?.Media?.Tracks[0].Data.Video.Width * Math.Abs(_VlcScale) ?? 0;
-            CameraGridPanel.Height = VideoView.MediaPlayer?.Media?.Tracks[0].Data.Video.Height * Math.Abs(_VlcScale) ?? 0;
+            CameraGridPanel.Width = VideoView.MediaPlayer?.Media?.Tracks[0].Data.Video.Width * Math.Abs(_vlcScale) ?? 0;
+            CameraGridPanel.Height = VideoView.MediaPlayer?.Media?.Tracks[0].Data.Video.Height * Math.Abs(_vlcScale) ?? 0;
             var sf = 1 / _dpiScale.DpiScaleX;
             CameraGridPanel.Width = CameraGridPanel.Width * sf;
             CameraGridPanel.Height = CameraGridPanel.Height * sf;
@@ -316,7 +315,7 @@ public partial class MainPage
     {
         // Zoom moves in steps of 5 between 50 and 200. Below 100 VLC scale shrinks the picture;
         // above 100 VLC crop enlarges it.
-        if (_zoomValue < 200)
+        if (_zoomValue < AppConstants.MaxZoomValue)
         {
             if (viewModel.CameraName.Contains(CameraModelEnum.DE1270.ToString()))
             {
@@ -377,15 +376,14 @@ public partial class MainPage
                 }
             }
 
-            _zoomValue += 5;
-            bool isVisible = GridSwitch.Content.ToString() == AppResources.On;
+            _zoomValue += AppConstants.ZoomDifferenceValue;
             AdjustScrollBar();
         }
     }
 
     private void ZoomOut_Click(object sender, RoutedEventArgs e)
     {
-        if (_zoomValue > 50)
+        if (_zoomValue > AppConstants.MinZoomValue)
         {
             if (viewModel.CameraName.Contains(CameraModelEnum.DE1270.ToString()))
             {
@@ -439,13 +437,12 @@ public partial class MainPage
                     var vlcScaleValue = GetVlcScaleValue(_videoContainerWidth, _videoContainerHeight, _vidWidth,
                         _vidHeight, (_zoomValue - 5.00f) / 100);
                     SetVlcScaleValue(vlcScaleValue);
-                    SetScrollVeiwerScrollBarsToCenter();
+                    SetScrollViewerScrollBarsToCenter();
                     ApplyScaleTransformation();
                 }
             }
 
-            _zoomValue -= 5;
-            bool isVisible = GridSwitch.Content.ToString() == AppResources.On;
+            _zoomValue -= AppConstants.ZoomDifferenceValue;
             AdjustScrollBar();
         }
     }
@@ -453,21 +450,18 @@ public partial class MainPage
     private void SetVlcScaleValue(float value)
     {
         VideoView.MediaPlayer.Scale = value;
-        _VlcScale = value;
+        _vlcScale = value;
     }
 
     private void ApplyScaleTransformation()
     {
-        var width = VideoView.ActualWidth;
-        var height = VideoView.ActualHeight;
-
         HorizontalScroll.Maximum = (_vidHeight - _clipRect.Height);
         VerticalScroll.Maximum = (_vidWidth - _clipRect.Width);
 
         // Zoom ratio of the crop: 1280 / 1228 gives about 1.042. The grid lines use it to keep
         // their place on the cropped image.
         scaleFactor = _vidWidth / (float) _clipRect.Width;
-        CenterPointofVideoView();
+        CenterPointOfVideoView();
         SetGridPanelLines();
     }
 
@@ -499,7 +493,7 @@ public partial class MainPage
             {
                 SetVlcScaleValue(0);
                 // 1280x720 is a fixed full-frame rectangle here, whatever the real stream size is.
-                _clipRect = new Rectangle(0, 0, 1280, 720);
+                _clipRect = new Rectangle(0, 0, ResolutionConstants.StandardResolutionWidth, ResolutionConstants.StandardResolutionHeight);
                 ApplyCrop();
             }
             else
@@ -525,13 +519,12 @@ public partial class MainPage
     }
 
     /// <summary>
-    /// The crop position comes from the scrollbars. The horizontal bar sets X, and the "vbarValue"
-    /// and "hbarValue" names are swapped against their bars.
+    /// The crop position comes from the scrollbars: the horizontal bar sets X and the vertical bar Y.
     /// </summary>
     private void ApplyCrop()
     {
-        _clipRect.X = vbarValue;
-        _clipRect.Y = hbarValue;
+        _clipRect.X = _horizontalScrollValue;
+        _clipRect.Y = _verticalScrollValue;
         // VLC crop geometry is "WxH+X+Y". Here the first pair is the right and bottom edges, for
         // example 1228x691+20+10 for a 1208x681 crop placed at 20,10.
         VideoView.MediaPlayer.CropGeometry =
@@ -587,7 +580,7 @@ public partial class MainPage
         }
     }
 
-    private void SetScrollVeiwerScrollBarsToCenter()
+    private void SetScrollViewerScrollBarsToCenter()
     {
         var scrollHeight = (CamView.ScrollableHeight) / 2;
         var scrollWidth = ((CamView.ScrollableWidth) / 2);
@@ -603,7 +596,7 @@ public partial class MainPage
             return;
         }
 
-        hbarValue = (int) e.NewValue;
+        _verticalScrollValue = (int) e.NewValue;
         ApplyCrop();
         SetGridPanelLines();
     }
@@ -615,7 +608,7 @@ public partial class MainPage
             return;
         }
 
-        vbarValue = (int) e.NewValue;
+        _horizontalScrollValue = (int) e.NewValue;
         ApplyCrop();
         SetGridPanelLines();
     }
@@ -628,13 +621,13 @@ public partial class MainPage
         High.Foreground = System.Windows.Media.Brushes.White;
         viewModel._resolution  = CameraResolutions.Standard.ToString();
         _settings.SaveUserConfiguration(nameof(UserConfiguration.Resolution), viewModel._resolution);
-       await _connectivity.SetStreamLiveViewBitRate(400);
+       await _connectivity.SetStreamLiveViewBitRate((int) CameraLiveViewBitRate.Standard);
     }
 
     private async void HighResolutionButton_Click(object sender, RoutedEventArgs e)
     {
         GetScalingFactor();
-        if (_screenWidthWrtDpi < 1920)
+        if (_screenWidthWrtDpi < ResolutionConstants.HighResolutionWidth)
         { 
             var window = new GenericDialogWindow(AppResources.Information,AppResources.ResolutionInformation);
             window.ShowDialog(); 
@@ -653,7 +646,7 @@ public partial class MainPage
                 AppSettingsCD.Width = new GridLength(300);
         }
 
-        await _connectivity.SetStreamLiveViewBitRate(800);
+        await _connectivity.SetStreamLiveViewBitRate((int) CameraLiveViewBitRate.High);
     }
 
     private void CameraChangeDropDown_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
@@ -693,7 +686,7 @@ public partial class MainPage
         // Slider 0..8 maps to camera brightness 9..1 in reverse: slider 0 sends 9, slider 8 sends
         // 1.
         int value = (int) (e.NewValue + 1);
-        int camBrightnessScale = 9 - (int) value + 1;
+        int camBrightnessScale = AppConstants.BrightnessMaxValue - value + 1;
         _connectivity.SetCameraBrightness(camBrightnessScale);
     }
 
@@ -749,21 +742,21 @@ public partial class MainPage
         viewModel.StartTimer();
         
         var mainWindowPosition = new Point(SystemParameters.VirtualScreenLeft, SystemParameters.VirtualScreenTop);
-        var scalinFactor = GetScalingFactor();
+        var scalingFactor = GetScalingFactor();
         Point point;
         int videoWidth, videoHeight;
         
         if ((viewModel.CameraName.Contains(CameraModelEnum.DE1270.ToString())))
         {
             point = MediaPlacingGrid.PointToScreen(new Point(0, 0));
-            videoWidth = (int) (MediaPlacingGrid.ActualWidth * scalinFactor);
-            videoHeight = (int) (MediaPlacingGrid.ActualHeight * scalinFactor);
+            videoWidth = (int) (MediaPlacingGrid.ActualWidth * scalingFactor);
+            videoHeight = (int) (MediaPlacingGrid.ActualHeight * scalingFactor);
         }
         else
         {
             point = VideoView.PointToScreen(new Point(0, 0));
-            videoWidth = (int) (VideoView.ActualWidth * scalinFactor);
-            videoHeight = (int) (VideoView.ActualHeight * scalinFactor);
+            videoWidth = (int) (VideoView.ActualWidth * scalingFactor);
+            videoHeight = (int) (VideoView.ActualHeight * scalingFactor);
         }
         
         // Offsets are taken relative to the top-left of the virtual screen, which can be negative
@@ -776,10 +769,10 @@ public partial class MainPage
         videoHeight = videoHeight % 2 == 0 ? videoHeight : videoHeight + 1;
         // gdigrab takes physical pixels while WPF positions are scaled by DPI here; at 144 DPI the
         // factor is 1.5, so an offset of 100 becomes 150.
-        var x = relativeVideoPositionX * scalinFactor;
-        var y = relativeVideoPositionY * scalinFactor;
+        var x = relativeVideoPositionX * scalingFactor;
+        var y = relativeVideoPositionY * scalingFactor;
         CheckFolderAvailability();
-        var fileName = $"{viewModel.FileSavingFolder}\\FF_Video_{DateTime.Now.ToString("yyyyMMddHHmmss")}.{VideoRecordingFormats.Mp4}";
+        var fileName = $"{viewModel.FileSavingFolder}\\{AppConstants.VideoCaptureNamePrefix}{DateTime.Now.ToString(DateTimeConstants.DateTimeFormat)}.{VideoRecordingFormats.Mp4}";
         // -y overwrites a file of the same name; names only change per second, so two recordings
         // started in the same second share one file.
         var param = $"-f gdigrab -framerate 30 -video_size {videoWidth}x{videoHeight} -offset_x {(int) x} -offset_y {(int) y} -loglevel quiet -i desktop -c:v libx264 -crf 15 -preset ultrafast -tune zerolatency -pix_fmt yuv420p -b:v 4M \"{fileName}\" -y";
@@ -802,11 +795,11 @@ public partial class MainPage
         var configuration = _settings.GetSelectedCameraSettings(viewModel.CameraName);
 
         viewModel.ShowGrid = false;
-        viewModel._zoomValue = 100;
-        viewModel.FileSavingFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "FireFly");
-        _zoomValue = 100;
+        viewModel._zoomValue = AppConstants.DefaultZoomValue;
+        viewModel.FileSavingFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), AppConstants.PictureLibraryCustomFolder);
+        _zoomValue = AppConstants.DefaultZoomValue;
         _settings.SaveUserConfiguration(nameof(viewModel.LastStoredThumbnail), null);
-        _settings.SaveUserConfiguration("ZoomLevel", _zoomValue);
+        _settings.SaveUserConfiguration(nameof(UserConfiguration.ZoomLevel), _zoomValue);
         _settings.SaveUserConfiguration(nameof(UserConfiguration.IsFirstTime), true);
         _settings.SaveUserConfiguration(nameof(UserConfiguration.IsDE1270Enabled), false);
         BrightnessSlider.Value = configuration.Brightness; 
@@ -828,7 +821,7 @@ public partial class MainPage
             GridSwitch.Content = AppResources.On;
             GridSwitch.Background = System.Windows.Media.Brushes.White;
             GridSwitch.Foreground = System.Windows.Media.Brushes.Red;
-            CenterPointofVideoView();
+            CenterPointOfVideoView();
             SetGridPanelLines();
         }
         else
@@ -879,7 +872,7 @@ public partial class MainPage
         _mJpegDecoder.FrameReady += MotionJpegDecoder_FrameReady;
         _mJpegDecoder.Error += _mJpegDecoder_Error;
         _mJpegDecoderInitiated = true;
-        if (viewModel._zoomValue != 100)
+        if (viewModel._zoomValue != AppConstants.DefaultZoomValue)
         {
             SetZoom();
         }
@@ -898,11 +891,11 @@ public partial class MainPage
     async Task CheckHeartBeat()
     {
         var status = -1;
-        // Despite its name, isFirstTime is true only after more than two good heartbeats in a row,
-        // that is, once the connection has settled.
-        var isFirstTime = _heartBeatCounter > 2 ? true : false;
+        // The standard timeout is used only after more than two good heartbeats in a row, once the
+        // connection has settled.
+        var useStandardTimeout = _heartBeatCounter > 2;
          _log.Info("Checking heartbeat status...");
-         status = await _connectivity.CheckHeartBeat(isFirstTime);
+         status = await _connectivity.CheckHeartBeat(useStandardTimeout);
         // A status of -1 means no reply; any other status that is not 200 falls through both
         // branches and changes nothing.
         if (status != -1)
@@ -934,7 +927,7 @@ public partial class MainPage
                 {
                     // The poll slows back to 3 seconds once connected; the disconnected branch
                     // speeds it up to 1.5 seconds so a reconnect is seen sooner.
-                    _heartBeatInterval = TimeSpan.FromSeconds(3);
+                    _heartBeatInterval = TimeSpan.FromSeconds(AppConstants.StandardHeartBeatIntervalInSeconds);
                     if (viewModel.ScreenLoader == Visibility.Visible)
                     {
                         // Queued with BeginInvoke so the backgrounds change, the loader hides and
@@ -946,7 +939,7 @@ public partial class MainPage
                             MediaPlacingGrid.Background = System.Windows.Media.Brushes.Black;
                             CamView.Background = System.Windows.Media.Brushes.Black;
                             await viewModel.SetScreenLoaderToFalse();
-                            if (viewModel._zoomValue != 100)
+                            if (viewModel._zoomValue != AppConstants.DefaultZoomValue)
                             {
                                 SetZoom();
                             }
@@ -975,7 +968,7 @@ public partial class MainPage
                 }
 
                 if (viewModel.ButtonDisableWhenCameraDisconnected == false)
-                    viewModel.ButtonDisableWhenCameraDisconnected = !viewModel.ButtonDisableWhenCameraDisconnected;
+                    viewModel.ButtonDisableWhenCameraDisconnected = true;
                 
                 if(VideoView.IsLoaded && VideoView?.MediaPlayer?.Media?.State == LibVLCSharp.Shared.VLCState.Ended)
                     viewModel.SetSourceForMediaElement();
@@ -987,7 +980,7 @@ public partial class MainPage
             // Resetting the counter means the next connection must again see three good heartbeats
             // before the loader hides and the socket reopens.
             _heartBeatCounter = 0;
-            _heartBeatInterval = TimeSpan.FromSeconds(1.5);
+            _heartBeatInterval = TimeSpan.FromSeconds(AppConstants.FailureHeartBeatIntervalInSeconds);
             if (_recording)
             {
                 StopVideoRecording();
@@ -1018,7 +1011,7 @@ public partial class MainPage
            }
 
             if (viewModel.ButtonDisableWhenCameraDisconnected)
-                viewModel.ButtonDisableWhenCameraDisconnected = !viewModel.ButtonDisableWhenCameraDisconnected;
+                viewModel.ButtonDisableWhenCameraDisconnected = false;
         }
     }
 
@@ -1073,17 +1066,17 @@ public partial class MainPage
         CheckFolderAvailability();
         Point point;
         Size size;
-        var fileName = $"{viewModel.FileSavingFolder}\\Image - {DateTime.Now.ToString("yyyyMMddHHmmss")}.{ImageFormats.jpg}";
+        var fileName = $"{viewModel.FileSavingFolder}\\{AppConstants.ImageCaptureNamePrefix}{DateTime.Now.ToString(DateTimeConstants.DateTimeFormat)}.{ImageFormats.jpg}";
         uint width, height;
         if (viewModel._resolution == CameraResolutions.Standard.ToString())
         {
-            width = 1280;
-            height = 720;
+            width = ResolutionConstants.StandardResolutionWidth;
+            height = ResolutionConstants.StandardResolutionHeight;
         }
         else
         {
-            width = 1920;
-            height = 1080;
+            width = ResolutionConstants.HighResolutionWidth;
+            height = ResolutionConstants.HighResolutionHeight;
         }
         if (viewModel.CameraName.Contains(CameraModelEnum.DE1270.ToString()))
         {
@@ -1192,11 +1185,11 @@ public partial class MainPage
                 // Status codes in these ranges carry a brightness level offset from 197920, which
                 // is stored on the view model; the status is then reset to 0, which is
                 // CameraCommand.BrightnessDecrease, so the slider below follows that level.
-                if ((result.Status > 12370 && result.Status < 197928) || result.Status > 197920)
+                if ((result.Status > (int) CameraCommand.BrightnessIncrease && result.Status < (int) CameraCommand.BrightnessDecreaseHighest) || result.Status > (int) CameraCommand.BrightnessDecreaseLowest)
                 {
-                    viewModel._brightnessValue = result.Status - 197920;
+                    viewModel._brightnessValue = result.Status - (int) CameraCommand.BrightnessDecreaseLowest;
                     Trace.WriteLine($"BRightness decrease button value is  {viewModel._brightnessValue }");
-                    result.Status = 0;
+                    result.Status = (int) CameraCommand.BrightnessDecrease;
                 }
                 // Any status outside these ranges is cast straight to CameraCommand, and
                 // ProcessCommand ignores values with no matching case.
@@ -1261,7 +1254,7 @@ public partial class MainPage
     private void BrightnessSlider_DragCompleted(object sender, DragCompletedEventArgs e)
     {       
         int value =(int) (BrightnessSlider.Value + 1);
-        int camBrightnessScale = 9 - (int) value + 1;        
+        int camBrightnessScale = AppConstants.BrightnessMaxValue - value + 1;        
         _connectivity.SetCameraBrightness(camBrightnessScale);        
         // Attached again here; this relies on every DragStarted being paired with a DragCompleted,
         // or the handler is added twice.
@@ -1275,21 +1268,21 @@ public partial class MainPage
 
     private double GetScalingFactor()
     {
-       return _dpiX / 96.0d;
+       return _dpiX / AppConstants.CanvasDpi;
     }
 
     public void TopFirstBorderMargin()
     {
-        var va = TopFirstBorderMarginValue;
+        var marginValue = TopFirstBorderMarginValue;
         double scaleFactorY;
         
         if (_zoomFactor > 0)
         {
-            scaleFactorY = va / 720 * scaleFactor;
+            scaleFactorY = marginValue / 720 * scaleFactor;
         }
         else
         {
-            scaleFactorY = va / 720;
+            scaleFactorY = marginValue / 720;
         }
         // The line is placed at a fixed pixel row of a 720-row frame, scaled to the panel and
         // zoom, then moved up by the scroll offset. With a DE370 at no zoom on a 540-high panel,
@@ -1302,17 +1295,17 @@ public partial class MainPage
 
     public void TopSecondBorderMargin()
     {
-        var va = TopSecondBorderMarginValue;
+        var marginValue = TopSecondBorderMarginValue;
         double scaleFactorY;
         if (_zoomFactor > 0)
         {
-            scaleFactorY = va / 720 * scaleFactor;
+            scaleFactorY = marginValue / 720 * scaleFactor;
         }
         else
         {
-            scaleFactorY = va / 720;
+            scaleFactorY = marginValue / 720;
         }
-        TopSecondline.Y1 = TopSecondline.Y2 = CameraGridPanel.Height * (scaleFactorY) + VideoViewOffsetY - ((CameraGridPanel.Width / _clipRect.Width ) * (float) VerticalScroll.Value); ;
+        TopSecondline.Y1 = TopSecondline.Y2 = CameraGridPanel.Height * (scaleFactorY) + VideoViewOffsetY - ((CameraGridPanel.Width / _clipRect.Width ) * (float) VerticalScroll.Value);
         TopSecondline.X1 = VideoViewOffsetX;
         TopSecondline.X2 = CameraGridPanel.Width + VideoViewOffsetX;
 
@@ -1320,20 +1313,20 @@ public partial class MainPage
 
     public void LeftFirstBorderMargin()
     {
-        var va = LeftFirstBorderMarginValue;
+        var marginValue = LeftFirstBorderMarginValue;
         double scaleFactorX;
         if (_zoomFactor > 0)
         {
-            scaleFactorX = va / 1280 * scaleFactor;
+            scaleFactorX = marginValue / 1280 * scaleFactor;
         }
         else
         {
-            scaleFactorX = va / 1280;
+            scaleFactorX = marginValue / 1280;
         }
         
         // Same for columns of a 1280-wide frame. With a DE370 on a 960-wide panel, the first line
         // sits at 410/1280*960 = 307.5 from the left offset.
-        LeftFirstline.X1 = LeftFirstline.X2 = CameraGridPanel.Width * (scaleFactorX) + VideoViewOffsetX - ((CameraGridPanel.Width / _clipRect.Width ) * (float) HorizontalScroll.Value); ;
+        LeftFirstline.X1 = LeftFirstline.X2 = CameraGridPanel.Width * (scaleFactorX) + VideoViewOffsetX - ((CameraGridPanel.Width / _clipRect.Width ) * (float) HorizontalScroll.Value);
         LeftFirstline.Y1 = VideoViewOffsetY;
         LeftFirstline.Y2 = CameraGridPanel.Height + VideoViewOffsetY;
 
@@ -1341,15 +1334,15 @@ public partial class MainPage
 
     public void LeftSecondBorderMargin()
     {
-        var va = LeftSecondBorderMarginValue;
+        var marginValue = LeftSecondBorderMarginValue;
         double scaleFactorX;
         if (_zoomFactor > 0)
         {
-            scaleFactorX = va / 1280 * scaleFactor;
+            scaleFactorX = marginValue / 1280 * scaleFactor;
         }
         else
         {
-            scaleFactorX = va / 1280;
+            scaleFactorX = marginValue / 1280;
         }
         
         LeftSecondline.X1 = LeftSecondline.X2 = ( CameraGridPanel.Width * (scaleFactorX) + VideoViewOffsetX - ((CameraGridPanel.Width / _clipRect.Width )  * (float) HorizontalScroll.Value));
