@@ -1,6 +1,3 @@
-using System;
-using System.Threading.Tasks;
-
 namespace DorteRo.Core.Services
 {
     using System;

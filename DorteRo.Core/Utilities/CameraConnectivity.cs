@@ -46,9 +46,9 @@ namespace DorteRo.Core.Utilities
 
                 // An empty name from GetCurrentSsid never matches the pattern, so no matching
                 // network reads as not connected.
-                var isCammerWifi = Regex.Match(ssid, regExpression).Success;
+                var isCameraWifi = Regex.Match(ssid, regExpression).Success;
 
-                return isCammerWifi;
+                return isCameraWifi;
             }
             catch (Exception exception)
             {
@@ -78,9 +78,9 @@ namespace DorteRo.Core.Utilities
                     // ignored.
                     if (network.IsConnected)
                     {
-                        var isCammerWifi = Regex.Match(network.Name, regExpression).Success;
+                        var isCameraWifi = Regex.Match(network.Name, regExpression).Success;
 
-                        if (!isCammerWifi) continue;
+                        if (!isCameraWifi) continue;
 
                         connectedNetwork = network.Name;
                         break;
